@@ -1,0 +1,5 @@
+// define interface name
+struct Defines
+{
+    public const string ModuleName = "RSI";
+}
