@@ -47,7 +47,7 @@ namespace Ixvera.IFace.Rsi {
             List<string> extension_modules_required = new List<string>();
             extension_modules_required.Add( "rsi" );
 
-        	sInstance.RegisterServerImpl("RSI", allowRemote, typeof (IRSiServer), instance,
+        	sInstance.RegisterServerImpl(Defines.ModuleName, allowRemote, typeof (IRSiServer), instance,
         		delegate(object key, int id, ConnectionHandler ch)
         		{
         			return brokers.Rsi.MakeRSiServerStub(key, id, ch, brokers, instance);
@@ -101,7 +101,7 @@ namespace Ixvera.IFace.Rsi {
             List<string> required_extension_modules = new List<string>();
             required_extension_modules.Add( "rsi" );
 
-			ConnectionHandler ch = sInstance.ConnectImpl("RSI", host, required_extension_modules);
+			ConnectionHandler ch = sInstance.ConnectImpl(Defines.ModuleName, host, required_extension_modules);
             ByteStream obc = ch.Allocate(9);
             IntMarshaller.Encode(obc.Writer, 0, ch);
             ByteMarshaller.Encode(obc.Writer, 0, ch);
