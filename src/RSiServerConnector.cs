@@ -102,14 +102,14 @@ namespace Ixvera.IFace.Rsi {
             required_extension_modules.Add( "rsi" );
 
 			ConnectionHandler ch = sInstance.ConnectImpl(Defines.ModuleName, host, required_extension_modules);
-            ByteStream obc = ch.Allocate(9);
-            IntMarshaller.Encode(obc.Writer, 0, ch);
-            ByteMarshaller.Encode(obc.Writer, 0, ch);
-            IntMarshaller.Encode(obc.Writer, 0, ch);
-            ByteStream sts = ch.Send(obc, true);
-            IRSiServer _ifp = RSiServerMarshaller.Decode(sts.Reader, ch, brokers);
-            string _version = StringMarshaller.Decode(sts.Reader, ch);
-            ch.Free(sts);
+            ByteStream tosend = ch.Allocate(9);
+            IntMarshaller.Encode(tosend.Writer, 0, ch);
+            ByteMarshaller.Encode(tosend.Writer, 0, ch);
+            IntMarshaller.Encode(tosend.Writer, 0, ch);
+            ByteStream toRecv = ch.Send(tosend, true);
+            IRSiServer _ifp = RSiServerMarshaller.Decode(toRecv.Reader, ch, brokers);
+            string _version = StringMarshaller.Decode(toRecv.Reader, ch);
+            ch.Free(toRecv);
 
             Dus.Assert(_version == CLIENT_VERSION, "Server version differs from client version (" + _version + " != " + CLIENT_VERSION + ")");
 			return _ifp;

@@ -39,10 +39,10 @@ namespace Ixvera.IFace.Rsi {
             {
 				case FunctionID.RSISERVER__CONNECT:
 				{
-					int p_0 = 0; // self
-					p_0 += RSiServerMarshaller.SizeOf(Instance);
-					p_0 += StringMarshaller.SizeOf( SERVER_VERSION );
-					tosend = ch.Allocate(p_0);
+					int retValBufSize = 0; // self
+					retValBufSize += RSiServerMarshaller.SizeOf(Instance);
+					retValBufSize += StringMarshaller.SizeOf( SERVER_VERSION );
+					tosend = ch.Allocate(retValBufSize);
 
 					ch.Free(data);
 
