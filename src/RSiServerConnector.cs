@@ -105,7 +105,7 @@ namespace Ixvera.IFace.Rsi {
             ByteStream tosend = ch.Allocate(9);
             IntMarshaller.Encode(tosend.Writer, 0, ch);
             ByteMarshaller.Encode(tosend.Writer, 0, ch);
-            IntMarshaller.Encode(tosend.Writer, 0, ch);
+            IntMarshaller.Encode(tosend.Writer, (int) FunctionID.RSISERVER__CONNECT, ch);
             ByteStream toRecv = ch.Send(tosend, true);
             IRSiServer _ifp = RSiServerMarshaller.Decode(toRecv.Reader, ch, brokers);
             string _version = StringMarshaller.Decode(toRecv.Reader, ch);
