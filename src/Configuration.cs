@@ -86,4 +86,4 @@ namespace Ixvera.IFace.Rsi {
 		public int NbOfPasses { get; set; }
 
 	} // Configuration
-} // namqspace Ixvera.IFace.Rsi
+} // namespace Ixvera.IFace.Rsi
